@@ -29,6 +29,14 @@ namespace Tests
         }
 
         /// <summary>
+        /// The photo last taken.
+        /// </summary>
+        protected static string PhotoPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, ScreenshotController.ScreenshotFilename); }
+        }
+
+        /// <summary>
         /// Runs the commands and returns what they printed.
         /// </summary>
         protected string[] Run(params string[] commands)
@@ -41,6 +49,17 @@ namespace Tests
             }
 
             return Engine.Lines.Skip(start).ToArray();
+        }
+
+        /// <summary>
+        /// The P1's airflow segments with their renderers on.
+        /// </summary>
+        protected string[] VisibleSegments()
+        {
+            return Scene.CarController.P1Controller.gameObject.Hierarchy()
+                .Where(obj => obj.name.StartsWith("Gear") && obj.renderer.enabled)
+                .Select(obj => obj.name)
+                .ToArray();
         }
 
         protected static GameObject Find(string name)
