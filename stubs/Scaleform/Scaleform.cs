@@ -22,14 +22,13 @@ namespace Scaleform
 
     public class SFManager
     {
-        private readonly List<Movie> movies = new List<Movie>();
-        private readonly List<Movie> registeredMovies = new List<Movie>();
+        private readonly List<Movie> newMovies = new List<Movie>();
 
         internal Movie FocusedMovie;
 
         internal void Add(Movie movie)
         {
-            movies.Add(movie);
+            newMovies.Add(movie);
         }
 
         /// <summary>
@@ -38,9 +37,9 @@ namespace Scaleform
         /// </summary>
         public void Advance(float deltaTime)
         {
-            foreach (Movie movie in movies.Except(registeredMovies).ToList())
+            foreach (Movie movie in newMovies.ToList())
             {
-                registeredMovies.Add(movie);
+                newMovies.Remove(movie);
                 Engine.Print("scaleform", movie.Name + " registered");
                 CallMovieMethod(movie, "RegisterMovieRefFromScaleform", new Value("root", movie.MovieID));
             }

@@ -14,8 +14,7 @@ public class TrackableBehaviour : MonoBehaviour
     }
 
     private readonly List<object> handlers = new List<object>();
-
-    public Status CurrentStatus { get; private set; }
+    private Status status;
 
     public void RegisterTrackableEventHandler(object trackableEventHandler)
     {
@@ -28,8 +27,8 @@ public class TrackableBehaviour : MonoBehaviour
     /// </summary>
     public void ChangeStatus(Status newStatus)
     {
-        Status previousStatus = CurrentStatus;
-        CurrentStatus = newStatus;
+        Status previousStatus = status;
+        status = newStatus;
 
         foreach (object handler in handlers.ToArray())
         {
