@@ -109,9 +109,10 @@ namespace Player
                 if (obj.renderer != null && obj.renderer.enabled)
                 {
                     Material material = obj.renderer.material;
+                    Vector2 fadeScale = material.GetTextureScale("_FadeTex");
                     Engine.Print("show", obj.name + " visible"
                                  + (material.mainTexture ? ", texture " + material.mainTexture.width + "x" + material.mainTexture.height : string.Empty)
-                                 + (material.GetTextureScale("_FadeTex").y != 1 ? ", _FadeTex scale " + material.GetTextureScale("_FadeTex") : string.Empty));
+                                 + (fadeScale.y != 1 ? ", _FadeTex scale " + fadeScale : string.Empty));
                 }
 
                 foreach (AnimationState state in obj.animation == null ? Enumerable.Empty<AnimationState>() : obj.animation.Cast<AnimationState>().Where(s => obj.animation.IsPlaying(s.name)))
@@ -119,9 +120,10 @@ namespace Player
                     Engine.Print("show", obj.name + " plays " + state.name);
                 }
 
-                if (obj.GetComponent<GUIText>() != null)
+                GUIText guiText = obj.GetComponent<GUIText>();
+                if (guiText != null)
                 {
-                    Engine.Print("show", obj.name + " text \"" + obj.GetComponent<GUIText>().text + "\" in " + obj.GetComponent<GUIText>().material.color);
+                    Engine.Print("show", obj.name + " text \"" + guiText.text + "\" in " + guiText.material.color);
                 }
             }
         }

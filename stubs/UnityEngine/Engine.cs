@@ -140,8 +140,7 @@ namespace UnityEngine
             }
 
             pendingDestroys.Clear();
-            Input.keyDown = null;
-            Input.mouseButtonDown = false;
+            Input.Release();
         }
 
         /// <summary>
@@ -161,8 +160,7 @@ namespace UnityEngine
             frameCount = 0;
             time = 0;
             FramesPerSecond = 60;
-            Input.keyDown = null;
-            Input.mouseButtonDown = false;
+            Input.Release();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 

@@ -64,6 +64,12 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
 
+        internal static void Release()
+        {
+            keyDown = null;
+            mouseButtonDown = false;
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
             return keyDown == key;
