@@ -43,17 +43,17 @@ public static class Etcetera
 
         EtceteraAlertHandler handler = alertHandlers.Last();
 
-        // An entry is popped only when a handler actually runs. A click that matches neither
-        // trigger leaves the entry in place, so it also receives the next alert's events.
+        // Every click closes the newest alert, so its entry is popped before a handler runs; a
+        // handler that opens the next alert keeps that alert's entry.
+        alertHandlers.RemoveAt(alertHandlers.Count - 1);
+
         if (handler.PositiveHandler != null && buttonText == handler.PositiveTrigger)
         {
             handler.PositiveHandler();
-            alertHandlers.RemoveAt(alertHandlers.Count - 1);
         }
         else if (handler.NegativeHandler != null && buttonText == handler.NegativeTrigger)
         {
             handler.NegativeHandler();
-            alertHandlers.RemoveAt(alertHandlers.Count - 1);
         }
     }
 
@@ -63,11 +63,12 @@ public static class Etcetera
 
         EtceteraAlertHandler handler = alertHandlers.Last();
 
-        // Without a CancelHandler, a cancel leaves the entry on the stack.
+        // A cancel closes the newest alert too, with or without a CancelHandler.
+        alertHandlers.RemoveAt(alertHandlers.Count - 1);
+
         if (handler.CancelHandler != null)
         {
             handler.CancelHandler();
-            alertHandlers.RemoveAt(alertHandlers.Count - 1);
         }
     }
 

@@ -36,6 +36,11 @@ namespace Tests
             Run("ui PhotoTwitterButtonClicked");
 
             Assert.Empty(Run("alert Cancel", "wait 1"));
+
+            // A question declined by Cancel or by the back key leaves nothing for a later alert's OK.
+            Run("ui PhotoFacebookButtonClicked", "cancel", "net off", "ui PhotoTwitterButtonClicked");
+
+            Assert.Empty(Run("alert OK", "wait 1"));
         }
 
         [Fact]
