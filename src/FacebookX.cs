@@ -135,11 +135,11 @@ public class FacebookX : MonoBehaviour
     /// <param name="goalAction">Action that was sent.</param>
     private void InvokeSuccess(FacebookAction goalAction)
     {
-        // Shows the photo-post wording for every goal, including a plain login.
-        Etcetera.ShowAlert("Post Successful", "Your photo was successfully posted to Facebook.");
+        // The photo-post wording is shown only for a post, not for a plain login.
+        if (goalAction == FacebookAction.PostImage)
+            Etcetera.ShowAlert("Post Successful", "Your photo was successfully posted to Facebook.");
         Debug.Log(goalAction + " Succeeded!");
-        // Assigns the parameter, not the field, so the field's goal stays set after completion.
-        goalAction = FacebookAction.None;
+        this.goalAction = FacebookAction.None;
     }
 
     /// <summary>
@@ -149,10 +149,10 @@ public class FacebookX : MonoBehaviour
     /// <param name="message">Message that describes the fail state.</param>
     private void InvokeFailed(FacebookAction goalAction, string message)
     {
-        Etcetera.ShowAlert("Post Failed", "Sorry, your Facebook post failed. Please try again later.");
+        if (goalAction == FacebookAction.PostImage)
+            Etcetera.ShowAlert("Post Failed", "Sorry, your Facebook post failed. Please try again later.");
         Debug.Log(goalAction + " Failed: " + message);
-        // Clears only the parameter; the field is left unchanged.
-        goalAction = FacebookAction.None;
+        this.goalAction = FacebookAction.None;
     }
 
     public static FacebookX Get()
@@ -282,13 +282,14 @@ public class FacebookX : MonoBehaviour
 
     private void PostImageBasic(string message, string image)
     {
-        // The image name is relative to persistentDataPath. A missing file is logged, and no
-        // success or failure is reported.
+        // The image name is relative to persistentDataPath. A missing file is logged and reported
+        // as a failed post.
         string path = Application.persistentDataPath + "/" + image;
 
         if (!File.Exists(path))
         {
             Debug.LogError("There is no screenshot avaialable at path: " + path);
+            InvokeFailed(goalAction, "No screenshot");
             return;
         }
 

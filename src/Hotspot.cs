@@ -63,6 +63,8 @@ public class Hotspot : MonoBehaviour
     /// </summary>
     public void Show()
     {
+        // Cancels a pending Hide, whose delayed deactivation would otherwise undo this Show.
+        StopAllCoroutines();
         gameObject.SetActiveRecursively(true);
         animation.Play(HotspotFadeInAnimationStateName);
 

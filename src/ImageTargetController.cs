@@ -76,11 +76,10 @@ public class ImageTargetController : MonoBehaviour, ITrackableEventHandler
 	#region Private Methods
 	private void OnTrackingLost()
 	{
-		if (!this.ArCameraContainer)
-			return;
-		
-		// Moves the content far out of view instead of disabling it.
-		this.ArCameraContainer.transform.localPosition = new Vector3(1000, 1000, 1000);
+		// Moves the content far out of view instead of disabling it; without a container only the
+		// tracking state changes.
+		if (this.ArCameraContainer)
+			this.ArCameraContainer.transform.localPosition = new Vector3(1000, 1000, 1000);
 		gameObject.renderer.enabled = false;
 
 		HasTracking = false;
@@ -90,7 +89,8 @@ public class ImageTargetController : MonoBehaviour, ITrackableEventHandler
 
 	private void OnTrackingFound()
 	{
-		this.ArCameraContainer.transform.localPosition = Vector3.zero;
+		if (this.ArCameraContainer)
+			this.ArCameraContainer.transform.localPosition = Vector3.zero;
 		renderer.enabled = true;
 		
 		// The marker image can be hidden separately for editor and device while the content stays

@@ -80,8 +80,7 @@ public class SceneController : MonoBehaviour
         }
         else
         {
-            // With -1 the screenshot wait loop limit becomes negative and it never waits for the
-            // file.
+            // With -1 the screenshot wait loop counts its four seconds at 60 frames a second.
             Application.targetFrameRate = -1; // Go unlimited
         }
 

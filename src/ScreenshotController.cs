@@ -115,21 +115,21 @@ public class ScreenshotController : MonoBehaviour
 
         int frame = 0;
         // Capture writes asynchronously; polling stops after four seconds' worth of frames at the
-        // target rate.
-        int framesToWaitFor = Application.targetFrameRate*4;
+        // target rate, or at 60 frames a second when the rate is unlimited (-1).
+        int framesToWaitFor = (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60)*4;
         while (!File.Exists(filePath) && frame < framesToWaitFor)
         {
             yield return null;
             ++frame;
         }
 
-        long size = 0;
+        long size = -1;
         // Loops until the size is unchanged between two frames, so readers do not get a partially
-        // written PNG.
+        // written PNG. A file that never came ends the wait too, so the capture still completes.
         while (true)
         {
             FileInfo fileInfo = new FileInfo(filePath);
-            if (size == fileInfo.Length)
+            if (!fileInfo.Exists || size == fileInfo.Length)
                 break;
 
             size = fileInfo.Length;

@@ -51,9 +51,9 @@ public class TechViewController : MonoBehaviour
         LayerAnimationStates();
         airflowFadeInTextureScale = new Vector2(1.0F, -0.1F);
         airflowFadeOutTextureScale = new Vector2(1.0F, 0.1F);
-        // PingPong keeps the clip playable with negative speed, which LowerTechView relies on to
-        // play it in reverse.
-        techViewAnimationState.wrapMode = WrapMode.PingPong;
+        // ClampForever holds the clip's last frame while the lid stays raised and keeps it playable
+        // with negative speed, which LowerTechView relies on to play it in reverse.
+        techViewAnimationState.wrapMode = WrapMode.ClampForever;
         // The airflow starts stopped and deactivated. It only appears during
         // InitiateUndersideSequence.
         Airflow.animation.Stop(AirflowUndersideAnimationStateName);
@@ -96,6 +96,8 @@ public class TechViewController : MonoBehaviour
                     {
                         Airflow.animation.Stop(AirflowUndersideAnimationStateName);
                         Airflow.SetActiveRecursively(false); // Disables renderer, children too.
+                        // Rewinds the lowered lid, so the next sequence raises it from the start.
+                        TechView.animation.Stop(TechViewAnimationStateName);
 
                         // The completion callback is optional, and the overload without arguments
                         // passes null.
@@ -115,7 +117,7 @@ public class TechViewController : MonoBehaviour
 
     /// <summary>
     /// Plays the lid animation forward.
-    /// WrapMode must be set PingPong in Awake.
+    /// WrapMode must be set ClampForever in Awake.
     /// </summary>
     private void RaiseTechView()
     {
@@ -125,15 +127,16 @@ public class TechViewController : MonoBehaviour
 
     /// <summary>
     /// Plays the lid animation back in reverse.
-    /// WrapMode must be set PingPong in Awake.
+    /// WrapMode must be set ClampForever in Awake.
     /// </summary>
     private void LowerTechView()
     {
         techViewAnimationState.speed = -1.0F;
 
-        // With reverse speed, a time of 0 would have nothing to play. Jumping to the clip end
-        // makes the lid lower from fully raised.
-        if (techViewAnimationState.time == 0.0F)
+        // With reverse speed, a time of 0 would have nothing to play, and a time past the end
+        // (held raised) would hold the lid that much longer. Jumping to the clip end makes the lid
+        // lower from fully raised.
+        if (techViewAnimationState.time == 0.0F || techViewAnimationState.time > techViewAnimationState.length)
         {
             techViewAnimationState.time = techViewAnimationState.length;
         }

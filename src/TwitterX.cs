@@ -114,7 +114,8 @@ public class TwitterX : MonoBehaviour
         // Resets both states before the alert and callback, so a handler may start a new action.
         currentAction = TwitterAction.None;
         this.goalAction = TwitterAction.None;
-        Etcetera.ShowAlert("Tweet Failed", "Sorry, your tweet was unsuccessful. Please try again later.");
+        if (goalAction == TwitterAction.PostImage)
+            Etcetera.ShowAlert("Tweet Failed", "Sorry, your tweet was unsuccessful. Please try again later.");
         OnActionFail(this, EventArgs.Empty);
     }
 
@@ -128,7 +129,8 @@ public class TwitterX : MonoBehaviour
         currentAction = TwitterAction.None;
         this.goalAction = TwitterAction.None;
       
-        Etcetera.ShowAlert("Tweet Successful", "Your photo was successfully tweeted.");
+        if (goalAction == TwitterAction.PostImage)
+            Etcetera.ShowAlert("Tweet Successful", "Your photo was successfully tweeted.");
         
         OnActionSuccess(this, EventArgs.Empty);
     }
@@ -226,8 +228,13 @@ public class TwitterX : MonoBehaviour
     {
         Debug.Log("PostImageBasic(" + message + ", " + image + ")");
         string path = Application.persistentDataPath + "/" + image;
-        // Unlike the other network's path, this reads without an existence check, so a missing
-        // file throws.
+        // As on the other network's path, a missing file is reported as a failed post.
+        if (!File.Exists(path))
+        {
+            InvokeFailure(currentAction, "There is no screenshot available at path: " + path);
+            return;
+        }
+
         byte[] values = File.ReadAllBytes(path);
         
         TwitterAndroid.postUpdateWithImage(message, values);

@@ -40,6 +40,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ACaptureWaitsForItsFileAndEndsWhenTheFileNeverComes()
+        {
+            Application.targetFrameRate = -1;
+            string[] unlimited = Run("ui ReadyForPhotoCapture", "wait 0.1");
+            Run("ui ReadyForPhotoCapture");
+            File.Delete(PhotoPath);
+            string[] waited = Run("wait 4.1");
+
+            int captured = Array.IndexOf(unlimited, "[scaleform] root.didCapturePhotoFromUnity()");
+            Assert.InRange(Array.FindIndex(unlimited, line => line.StartsWith("[screen] screenshot written")), 0, captured - 1);
+            Assert.Contains("[scaleform] root.didCapturePhotoFromUnity()", waited);
+            Assert.Contains("[etcetera] progress dialog hidden", Run("ui ReadyForPhotoDisplay", "wait 0.1"));
+        }
+
+        [Fact]
         public void SavingCopiesThePhotoIntoTheGalleryUnderTheAppTitle()
         {
             string[] withoutPhoto = Run("ui PhotoSaveButtonClicked", "wait 0.1");

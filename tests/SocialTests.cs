@@ -91,8 +91,10 @@ namespace Tests
 
             social.LogoutFacebook();
             Assert.False(social.IsLoggedInFacebook());
+            int start = Engine.Lines.Count;
             social.LoginFacebook();
             Assert.True(social.IsLoggedInFacebook());
+            Assert.DoesNotContain(Engine.Lines.Skip(start), line => line.StartsWith("[etcetera] alert"));
             social.InitFacebook();
             Assert.Contains("[facebook] initialised", Engine.Lines);
         }

@@ -56,11 +56,27 @@ namespace Tests
         }
 
         [Fact]
+        public void HotspotsShownAgainWhileTheyFadeOutStayShown()
+        {
+            Run("ui TechViewButtonClicked", "wait 1");
+            HotspotsController hotspots = Scene.CarController.HotspotsController;
+
+            hotspots.ShowOrHideHotspots(false);
+            Run("wait 0.2");
+            hotspots.ShowOrHideHotspots(true);
+            Run("wait 1");
+
+            Assert.True(hotspots.BrakesHotspot.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
         public void TheUndersideHotspotRunsTheUndersideSequenceInsteadOfAFeature()
         {
             Run("ui TechViewButtonClicked", "wait 1");
             HotspotsController hotspots = Scene.CarController.HotspotsController;
             GameObject airflow = Scene.CarController.TechViewController.Airflow;
+            Animation techView = Scene.CarController.TechViewController.TechView.animation;
+            AnimationState lid = techView["Take 001"];
 
             string[] tapped = Run("tap 640 252");
             Run("wait 0.6");
@@ -69,6 +85,7 @@ namespace Tests
             string[] raised = Run("wait 0.5");
             string[] up = Run("wait 10.8");
             string[] lowered = Run("wait 0.2");
+            float loweredFrom = lid.time;
             string[] done = Run("wait 4");
 
             Assert.DoesNotContain(tapped, line => line.Contains("featureSelected"));
@@ -78,6 +95,8 @@ namespace Tests
             Assert.Equal(new[] { "[animation] TechView play Take 001", "[animation] TechView play Shadow Out" }, raised);
             Assert.DoesNotContain(up, line => line.Contains("TechView"));
             Assert.Equal(new[] { "[animation] TechView play Take 001", "[animation] TechView play Shadow In" }, lowered);
+            Assert.InRange(loweredFrom, lid.length - 0.2F, lid.length);
+            Assert.False(techView.IsPlaying("Take 001"));
             Assert.Contains("[animation] Airflow play Fade Out Anim", done);
             Assert.False(airflow.activeInHierarchy);
             Assert.True(hotspots.BrakesHotspot.gameObject.activeInHierarchy);

@@ -68,6 +68,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AnImageTargetWithoutACameraContainerStillGainsAndLosesTracking()
+        {
+            Scene.ImageTargets[0].ArCameraContainer = null;
+            Run("ui GetStartedButtonClicked");
+
+            Assert.Equal(new[] { "[audio] Swoosh", ShowCarView }, Run("marker 1 TRACKED"));
+            Assert.True(Scene.ImageTargets[0].HasTracking);
+            Assert.Equal(new[] { "[audio] Pop", ShowLocateTargetView }, Run("marker 1 NOT_FOUND"));
+            Assert.False(Scene.ImageTargets[0].HasTracking);
+        }
+
+        [Fact]
         public void GetMarkerOpensTheMailComposer()
         {
             string[] lines = Run("ui GetMarkerButtonClicked");

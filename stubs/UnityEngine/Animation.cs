@@ -10,7 +10,8 @@ namespace UnityEngine
     {
         Once,
         Loop,
-        PingPong
+        PingPong,
+        ClampForever
     }
 
     public class AnimationState

@@ -225,10 +225,15 @@ namespace UnityEngine
                 }
                 else
                 {
-                    coroutines.RemoveAll(coroutine => coroutine.owner == behaviour);
+                    StopCoroutines(behaviour);
                     Call(behaviour, "OnDisable");
                 }
             }
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            coroutines.RemoveAll(coroutine => coroutine.owner == owner);
         }
 
         /// <summary>
@@ -272,21 +277,22 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs the coroutine to its next yield; a coroutine that ends resumes the one that waits for
-        /// it.
+        /// it, unless it ended by throwing.
         /// </summary>
         private static void Step(Coroutine coroutine)
         {
             while (true)
             {
                 bool isRunning = false;
-                Guard(() => isRunning = coroutine.routine.MoveNext());
+                bool hasThrown = true;
+                Guard(() => { isRunning = coroutine.routine.MoveNext(); hasThrown = false; });
 
                 if (!isRunning)
                 {
                     coroutine.done = true;
                     coroutines.Remove(coroutine);
 
-                    if (coroutine.waiter != null && coroutines.Contains(coroutine.waiter))
+                    if (coroutine.waiter != null && !hasThrown && coroutines.Contains(coroutine.waiter))
                     {
                         Step(coroutine.waiter);
                     }

@@ -241,6 +241,11 @@ namespace UnityEngine
         {
             return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutines(this);
+        }
     }
 
     /// <summary>
