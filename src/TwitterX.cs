@@ -39,7 +39,7 @@ public class TwitterX : MonoBehaviour
     {
         TwitterAndroidManager.loginDidSucceedEvent += TwitterManager_loginDidSucceedEvent;
         TwitterAndroidManager.loginDidFailEvent += TwitterManager_loginDidFailEvent;
-        TwitterAndroidManager.twitterInitializedEvent += TwitterdManager_twitterInitializedEvent;
+        TwitterAndroidManager.twitterInitializedEvent += TwitterManager_twitterInitializedEvent;
         TwitterAndroidManager.requestSucceededEvent += TwitterManager_requestSucceededEvent;
         TwitterAndroidManager.requestFailedEvent += TwitterManager_requestFailedEvent;
     }
@@ -48,7 +48,7 @@ public class TwitterX : MonoBehaviour
     {
         TwitterAndroidManager.loginDidSucceedEvent -= TwitterManager_loginDidSucceedEvent;
         TwitterAndroidManager.loginDidFailEvent -= TwitterManager_loginDidFailEvent;
-        TwitterAndroidManager.twitterInitializedEvent -= TwitterdManager_twitterInitializedEvent;
+        TwitterAndroidManager.twitterInitializedEvent -= TwitterManager_twitterInitializedEvent;
         TwitterAndroidManager.requestSucceededEvent -= TwitterManager_requestSucceededEvent;
         TwitterAndroidManager.requestFailedEvent -= TwitterManager_requestFailedEvent;
     }
@@ -68,7 +68,7 @@ public class TwitterX : MonoBehaviour
     /// Decides between the login dialog and the login-success path once the plugin reports that it
     /// is ready.
     /// </summary>
-    private void TwitterdManager_twitterInitializedEvent()
+    private void TwitterManager_twitterInitializedEvent()
     {
         if (!IsLoggedIn())
         {
@@ -186,7 +186,7 @@ public class TwitterX : MonoBehaviour
         Init();
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            TwitterdManager_twitterInitializedEvent();
+            TwitterManager_twitterInitializedEvent();
         }
     }
 
