@@ -40,7 +40,7 @@ public static class ConfigController
 
             if (keyAttribute == null || valueAttribute == null) continue;
 
-            collection.Add(node.Attributes["key"].Value, node.Attributes["value"].Value);
+            collection.Add(keyAttribute.Value, valueAttribute.Value);
         }
     }
 }

@@ -165,16 +165,12 @@ public static class Etcetera
         // Off-device this reports success without writing anything.
         if (!isEnabled) return true;
 
-        bool success = true;
-
         if (title == null)
         {
             title = UniqueImageFilename;
         }
 
-        success = EtceteraAndroid.saveImageToGallery(path, title);
-
-        return success;
+        return EtceteraAndroid.saveImageToGallery(path, title);
     }
 
     public static void ShowToast(string message, bool shouldUseShortDuration = true)

@@ -51,7 +51,7 @@ public class Hotspot : MonoBehaviour
         // the hotspot to have a parent.
         Transform lookAtTarget = ShouldRotateParentInstead ? transform.parent : transform;
 
-        lookAtTarget.LookAt(new Vector3(lookAt.x, lookAt.y, lookAt.z));
+        lookAtTarget.LookAt(lookAt);
     }
 
     #endregion

@@ -208,8 +208,7 @@ public class TwitterX : MonoBehaviour
         Debug.Log("PostImage(" + message + ", " + image + ")");
         currentAction = TwitterAction.PostImage;
 
-        bool canUseTweetSheet = CanUseTweetSheet();
-        if (canUseTweetSheet)
+        if (CanUseTweetSheet())
             PostImageTweetSheet(message, image);
         else
             PostImageBasic(message, image);
