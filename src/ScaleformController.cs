@@ -13,11 +13,6 @@ public abstract class ScaleformController : SFCamera
     private const string CoroutineName = "CallPluginAtEndOfFrames";
     private bool isInitialised;
 
-    protected ScaleformController()
-        : base()
-    {
-    }
-
     protected IEnumerator Start()
     {
         BaseStart();
